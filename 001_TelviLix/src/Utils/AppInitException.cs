@@ -1,0 +1,11 @@
+using System;
+
+namespace TelviLix.Utils
+{
+    public class AppInitException : Exception
+    {
+        public AppInitException()
+        {
+        }
+    }
+}
