@@ -68,14 +68,14 @@ namespace TelviLix.Framework
                     if (newsItem != null)
                     {
                         newsItem.MainImageThumbnailPath = item.LocalFilename(FileItem.PathModifier.ImageSetSizeThumbnail, true);
-                        await App.Instance.Database.Upsert(newsItem, fromRemote: true);
+                        await App.Instance.Database.Upsert(newsItem, fromRemote: false);
                     }
                     // A file can serve both a post and a map, so both lookups run.
                     Map map = await Map.GetWithFileItemIDAsync(item.FileItemID);
                     if (map != null)
                     {
                         map.MainImageThumbnailPath = item.LocalFilename(FileItem.PathModifier.ImageSetSizeThumbnail, true);
-                        await App.Instance.Database.Upsert(map, fromRemote: true);
+                        await App.Instance.Database.Upsert(map, fromRemote: false);
                     }
                     success = true;
                 }
@@ -89,7 +89,7 @@ namespace TelviLix.Framework
 
                 // Saves the item in both cases, storing either IsCached or the lowered attempt
                 // count.
-                await App.Instance.Database.Upsert(item, fromRemote: true);
+                await App.Instance.Database.Upsert(item, fromRemote: false);
             }
             catch (Exception e)
             {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using TelviLix.Models;
 using Xamarin.Forms;
+using MenuItem = TelviLix.Models.MenuItem;
 
 namespace TelviLix.ViewModels
 {

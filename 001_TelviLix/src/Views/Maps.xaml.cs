@@ -50,12 +50,12 @@ namespace TelviLix.Views
             {
                 var webView = new CustomRenderers.ZoomableWebView
                 {
-                    AssetPath = file.LocalFilename(forDisplay: true)
+                    AssetPath = file.LocalFilename(includePath: true)
                 };
 
                 if (Device.RuntimePlatform == Device.Android)
                 {
-                    var img = "<img style='max-width:100%; height:auto' src='" + file.LocalFilename(forDisplay: true) + "'/>";
+                    var img = "<img style='max-width:100%; height:auto' src='" + file.LocalFilename(includePath: true) + "'/>";
                     var html = "<html><body>" + img + "</body></html>";
 
                     webView.Source = new HtmlWebViewSource

@@ -6,6 +6,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using TelviLix.Views.CustomRenderers;
+using MenuItem = TelviLix.Models.MenuItem;
 
 namespace TelviLix.Views
 {
@@ -23,11 +24,11 @@ namespace TelviLix.Views
             // This also allows us to subscribe to individual items.  Our menu
             // Is interested in updates to all models.  If we were interested in
             // updates to just Map, we would subscribe to viewModelKey: typeof(TelviLix.Models.Map).Name
-            App.Instance.ViewModelManager.AddViewModel(viewModelKey: typeof(MenuItem).Name, viewModel: MenuVM);
-            App.Instance.ViewModelManager.AddViewModel(viewModelKey: typeof(Competition).Name, viewModel: MenuVM);
-            App.Instance.ViewModelManager.AddViewModel(viewModelKey: typeof(NewsItem).Name, viewModel: MenuVM);
-            App.Instance.ViewModelManager.AddViewModel(viewModelKey: typeof(Map).Name, viewModel: MenuVM);
-            App.Instance.ViewModelManager.AddViewModel(viewModelKey: typeof(Schedule).Name, viewModel: MenuVM);
+            App.Instance.ViewModelManager.AddViewModel(key: typeof(MenuItem).Name, vm: MenuVM);
+            App.Instance.ViewModelManager.AddViewModel(key: typeof(Competition).Name, vm: MenuVM);
+            App.Instance.ViewModelManager.AddViewModel(key: typeof(NewsItem).Name, vm: MenuVM);
+            App.Instance.ViewModelManager.AddViewModel(key: typeof(Map).Name, vm: MenuVM);
+            App.Instance.ViewModelManager.AddViewModel(key: typeof(Schedule).Name, vm: MenuVM);
             
             listView.BackgroundColor = SeriesGlobals.PrimaryColor;
             

@@ -1,4 +1,5 @@
 using TelviLix.Converters;
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TelviLix.Views

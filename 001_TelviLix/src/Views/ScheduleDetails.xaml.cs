@@ -59,6 +59,7 @@ namespace TelviLix.Views
             base.OnAppearing();
 
             App.Instance.ViewModelManager.AddViewModel(ViewModelKey, scheduleVM);
+            App.Instance.ViewModelManager.AddViewModel(typeof(ScheduleDay).Name, scheduleVM);
 
             FIRInstance.Get().SetCurrentScreen("ScheduleDetails", "ScheduleDetails");
 
@@ -78,6 +79,7 @@ namespace TelviLix.Views
             base.OnDisappearing();
 
             App.Instance.ViewModelManager.RemoveViewModel(ViewModelKey, scheduleVM);
+            App.Instance.ViewModelManager.RemoveViewModel(typeof(ScheduleDay).Name, scheduleVM);
 
             // Pairing this with the subscribe in OnAppearing keeps a hidden page from toggling
             // groups.
@@ -85,6 +87,6 @@ namespace TelviLix.Views
         }
 
         private ScheduleViewModel scheduleVM;
-        private static readonly string ViewModelKey = typeof(NewsItem).Name;
+        private static readonly string ViewModelKey = typeof(ScheduleItem).Name;
     }
 }
