@@ -42,7 +42,8 @@ namespace TelviLix.Host
         public Action<string> Print { get; }
 
         /// <summary>
-        /// Answers an alert: true takes its accept button. The program takes it after a second.
+        /// Answers an alert: true takes its accept button, false its cancel button (an alert with
+        /// one button has only that). The program takes accept, else cancel, after a second.
         /// </summary>
         public Func<AlertArguments, Task<bool>> AnswerAlert { get; set; }
 
@@ -121,7 +122,8 @@ namespace TelviLix.Host
             {
                 var host = current;
                 var answer = await host.AnswerAlert(args);
-                host.Print($"alert: {args.Title} | {args.Message} [{args.Accept}{(args.Cancel == null ? "" : "/" + args.Cancel)}] -> {(answer ? args.Accept : args.Cancel)}");
+                var buttons = string.Join("/", new[] { args.Accept, args.Cancel }.Where(b => b != null));
+                host.Print($"alert: {args.Title} | {args.Message} [{buttons}] -> {(answer ? args.Accept : args.Cancel)}");
                 args.SetResult(answer);
             });
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(dialogSubscriber, Page.ActionSheetSignalName, async (page, args) =>

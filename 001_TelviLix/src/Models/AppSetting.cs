@@ -16,7 +16,7 @@ namespace TelviLix.Models
         #region IBaseModel
 
         [SQLite.PrimaryKey]
-        public string Uuid { get { return SettingName; } private set { } }
+        public string Uuid { get { return SettingName; } set { } }
 
         public async Task UpsertAsync(SQLite.SQLiteAsyncConnection conn, bool fromRemote)
         {

@@ -9,7 +9,7 @@ namespace TelviLix.Models
     public class CarActivity : TelviLix.Shared.Models.CarActivity, IBaseModel
     {
         [SQLite.PrimaryKey]
-        public string Uuid { get { return CarActivityID.ToString(); } private set { } }
+        public string Uuid { get { return CarActivityID.ToString(); } set { } }
 
         private string schoolName;
         public string SchoolName { get { return schoolName; } set { schoolName = value; } }

@@ -15,7 +15,7 @@ namespace TelviLix.Models
         #region IBaseModel
 
         [SQLite.PrimaryKey]
-        public string Uuid { get { return CompetitionID.ToString(); } private set { } }
+        public string Uuid { get { return CompetitionID.ToString(); } set { } }
 
         private bool selected;
         public bool Selected { get { return selected; } set { selected = value; } }

@@ -13,7 +13,7 @@ namespace TelviLix.Models
         #region IBaseModel
 
         [SQLite.PrimaryKey]
-        public string Uuid { get { return CompetitionTeamID.ToString(); } private set { } }
+        public string Uuid { get { return CompetitionTeamID.ToString(); } set { } }
 
         private string locationTitle;
         public string LocationTitle { get { return locationTitle; } set { locationTitle = value; } }

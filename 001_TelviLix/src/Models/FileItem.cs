@@ -14,7 +14,7 @@ namespace TelviLix.Models
         #region IBaseModel
 
         [SQLite.PrimaryKey]
-        public string Uuid { get { return FileItemID.ToString(); } private set { }}
+        public string Uuid { get { return FileItemID.ToString(); } set { }}
 
         public bool IsCached { get; set; }
         public int DownloadAttemptsRemaining { get; set; }

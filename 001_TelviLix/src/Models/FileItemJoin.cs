@@ -12,7 +12,7 @@ namespace TelviLix.Models
         #region IBaseModel
 
         [SQLite.PrimaryKey]
-        public string Uuid { get { return ModelID + "|" + FileItemID; } private set { } }
+        public string Uuid { get { return ModelID + "|" + FileItemID; } set { } }
 
         public string FileItemID { get; set; }
         public string ModelType { get; set; }

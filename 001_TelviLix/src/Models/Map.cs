@@ -24,7 +24,7 @@ namespace TelviLix.Models
         public string Uuid
         {
             get { return MapID.ToString(); }
-            private set { }
+            set { }
         }
 
         public static string MapRestEndpoint => $"Comps/{Competition.SelectedID}/Maps";

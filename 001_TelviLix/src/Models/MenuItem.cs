@@ -18,7 +18,7 @@ namespace TelviLix.Models
         public string Uuid
         {
             get { return MenuItemID.ToString(); }
-            private set { }
+            set { }
         }
         
         public static string MenuItemRestEndpoint => $"SeriesGroup/{SeriesGlobals.SeriesGroupName}/MenuItems";

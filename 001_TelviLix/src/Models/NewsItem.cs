@@ -25,7 +25,7 @@ namespace TelviLix.Models
         public string Uuid
         {
             get { return NewsItemID.ToString(); }
-            private set { }
+            set { }
         }
 
         /// <summary>

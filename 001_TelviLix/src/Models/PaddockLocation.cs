@@ -17,7 +17,7 @@ namespace TelviLix.Models
         public string Uuid
         {
             get { return PaddockLocationID.ToString(); }
-            private set { }
+            set { }
         }
 
         /// <summary>

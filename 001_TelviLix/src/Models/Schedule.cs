@@ -19,7 +19,7 @@ namespace TelviLix.Models
         public string Uuid
         {
             get { return ScheduleID.ToString(); }
-            private set { }
+            set { }
         }
         public static string ScheduleRestEndpoint => $"Comps/{Competition.SelectedID.ToString()}/Schedules";
         

@@ -17,7 +17,7 @@ namespace TelviLix.Models
         public string Uuid
         {
             get { return ScheduleDayID.ToString(); }
-            private set { }
+            set { }
         }
 
         public async Task UpsertAsync(SQLiteAsyncConnection conn, bool fromRemote)

@@ -141,10 +141,12 @@ namespace TelviLix.Views
 
             ViewAttachments.Clicked += ViewAttachments_Clicked;
 
+            // The stored row is marked, since a post from the feed carries its date in local time.
             Task.Run(async () =>
             {
-                newsItem.Seen = true;
-                await App.Instance.Database.Upsert(newsItem, true, false);
+                var stored = await NewsItem.GetAsync(newsItem.Uuid);
+                stored.Seen = true;
+                await App.Instance.Database.Upsert(stored, true, false);
             });
 
         }
