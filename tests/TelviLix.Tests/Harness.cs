@@ -21,6 +21,8 @@ namespace TelviLix.Tests
     /// </summary>
     public sealed class Harness
     {
+        static Harness last;
+
         public FakeServer Server { get; private set; }
         public Host.Host Host { get; private set; }
         public App App => Host.App;
@@ -34,6 +36,9 @@ namespace TelviLix.Tests
         /// </summary>
         public static async Task<Harness> Start(string series = "FSAE", Action<ServerData> edit = null, bool serverUp = true, bool waitForMain = true)
         {
+            // The app is global, as on a device: the last test's downloads finish before another starts.
+            if (last != null)
+                await last.FilesCached();
             var harness = new Harness { Home = Directory.CreateTempSubdirectory("telvilix").FullName };
             var files = Directory.CreateDirectory(Path.Combine(harness.Home, "server")).FullName;
             var data = TestData.Build(files);
@@ -43,7 +48,7 @@ namespace TelviLix.Tests
             if (serverUp)
                 harness.Server.Start(harness.Url);
             await harness.Restart(series, waitForMain);
-            return harness;
+            return last = harness;
         }
 
         /// <summary>
@@ -66,6 +71,12 @@ namespace TelviLix.Tests
             listener.Stop();
             return port;
         }
+
+        /// <summary>
+        /// Waits until the file queue has nothing left to download, so that stopping the server
+        /// leaves no retries running into the next test.
+        /// </summary>
+        public Task FilesCached() => WaitFor(async () => (await Models.FileItem.GetUncachedAsync()).Count == 0);
 
         public MainPage Main => (MainPage)App.MainPage;
         public MenuList Menu => (MenuList)Main.Master;

@@ -35,7 +35,7 @@ namespace TelviLix.Tests
             Assert.Contains(FcmTopicBuilder.SeriesNewsItems(SeriesGlobals.SeriesGroupName), h.Host.Firebase.Topics);
             Assert.Contains(FcmTopicBuilder.CompetitionNewsItems(SeriesGlobals.SeriesGroupName, Comp1.ToString()), h.Host.Firebase.Topics);
             Assert.IsType<NewsFeed>(h.Detail.RootPage);
-            await h.WaitFor(async () => (await FileItem.GetUncachedAsync()).Count == 0);
+            await h.FilesCached();
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace TelviLix.Tests
         public static int Season => DateTime.Now >= new DateTime(DateTime.Now.Year, 9, 1) ? DateTime.Now.Year + 1 : DateTime.Now.Year;
 
         public static readonly Guid Comp1 = Id(1), Comp2 = Id(2);
-        public static readonly Guid Image = Id(101), Pdf = Id(102), Picture = Id(103), Text = Id(104), MapImage = Id(105), MapPdf = Id(106), SchedulePdf = Id(107);
+        public static readonly Guid PostImage = Id(101), Pdf = Id(102), Picture = Id(103), Text = Id(104), MapImage = Id(105), MapPdf = Id(106), SchedulePdf = Id(107);
         public static readonly Guid GeneralPost = Id(201), CompPost = Id(202), SponsorPost = Id(203), OtherCompPost = Id(204), DraftPost = Id(205), FuturePost = Id(206);
         public static readonly Guid InfoPageId = Id(301), SmartSchedule = Id(601), PdfSchedule = Id(602), Day1 = Id(611), Day2 = Id(612);
 
@@ -37,7 +37,7 @@ namespace TelviLix.Tests
             AddCompetition(data, Comp1, "Formula SOLSANEX Michigan", DateTime.Now.AddDays(10));
             AddCompetition(data, Comp2, "Formula SOLSANEX California", DateTime.Now.AddDays(40));
 
-            File(data, Image, "ImageSet", "png", "-sq.png", "-md.png");
+            File(data, PostImage, "ImageSet", "png", "-sq.png", "-md.png");
             File(data, Pdf, "Document", "pdf", ".pdf");
             File(data, Picture, "Document", "png", ".png");
             File(data, Text, "Document", "txt", ".txt");
@@ -45,7 +45,7 @@ namespace TelviLix.Tests
             File(data, MapPdf, "Document", "pdf", ".pdf");
             File(data, SchedulePdf, "Document", "pdf", ".pdf");
 
-            Post(data, GeneralPost, null, "Welcome to the season", now.AddHours(-30)).MainImageFileID = Image;
+            Post(data, GeneralPost, null, "Welcome to the season", now.AddHours(-30)).MainImageFileID = PostImage;
             Post(data, CompPost, Comp1, "Michigan briefing", now.AddHours(-20));
             Post(data, SponsorPost, null, "Sponsor offer", now.AddHours(-10)).SourceEntity = "SPONSOR";
             Post(data, OtherCompPost, Comp2, "California briefing", now.AddHours(-5));
