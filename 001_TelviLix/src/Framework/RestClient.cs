@@ -176,7 +176,8 @@ namespace TelviLix.Framework
         }
 
         /// <summary>
-        /// Syncs every SyncRefreshSecs for as long as this client's app is the one running.
+        /// Syncs now, once the app has chosen its competition, and then every SyncRefreshSecs for
+        /// as long as this client's app is the one running.
         /// </summary>
         public void StartHeartbeat()
         {
@@ -186,10 +187,9 @@ namespace TelviLix.Framework
             {
                 while (App.Instance.RestClient == this)
                 {
+                    await SyncAll(true);
                     var config = await ClientConfig.GetAsync();
                     await Task.Delay(TimeSpan.FromSeconds(config.SyncRefreshSecs > 0 ? config.SyncRefreshSecs : DefaultSyncRefreshSecs));
-                    if (App.Instance.RestClient == this)
-                        await SyncAll(true);
                 }
             });
         }
