@@ -56,11 +56,16 @@ namespace TelviLix.Tests
         /// </summary>
         public async Task Restart(string series = "FSAE", bool waitForMain = true)
         {
+            var syncs = Lines.Count(l => l.Contains("/Sync"));
             Host = await TelviLix.Host.Host.Start(series, Url, Path.Combine(Home, "app"), Lines.Enqueue);
             Host.AnswerAlert = args => Task.FromResult(args.Accept != null);
             Host.AnswerActionSheet = args => Task.FromResult(args.Buttons.First());
             if (waitForMain)
-                await WaitFor(() => App.MainPage is MainPage && Main.Detail.Navigation.NavigationStack.Count == 1);
+            {
+                // Once the heartbeat's first sync has begun, another sync waits for it to end.
+                await WaitFor(() => App.MainPage is MainPage && Lines.Count(l => l.Contains("/Sync")) >= syncs + 2);
+                await App.RestClient.SyncAll(false);
+            }
         }
 
         static int FreePort()
