@@ -45,7 +45,7 @@ namespace TelviLix.Views
         public NewsItemDetails(string newsItemId) : this()
         {
             // Show a placeholder while we wait for the item to be fetched
-            App.Instance.RestClient.SubmitPageView("NewItemDetails", newsItemId);
+            App.Instance.RestClient.SubmitPageView("NewsItemDetails", newsItemId);
             // Content is replaced with MainLayout only when FetchNewsItem finishes, on the main
             // thread.
             Content = UIHelper.PlaceholderLabel("Loading...");
