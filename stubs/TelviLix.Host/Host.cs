@@ -98,11 +98,11 @@ namespace TelviLix.Host
                 host.App.PropertyChanged += (s, e) =>
                 {
                     if (e.PropertyName == nameof(Application.MainPage))
-                        host.Show(host.App.MainPage);
+                        host.Appear(host.App.MainPage, "page");
                 };
                 host.App.ModalPushed += (s, e) => host.Appear(e.Modal, "modal");
                 host.App.ModalPopped += (s, e) => host.Disappear(e.Modal, "modal closed");
-                host.Show(host.App.MainPage);
+                host.Appear(host.App.MainPage, "page");
             });
             return host;
         }
@@ -140,11 +140,6 @@ namespace TelviLix.Host
             while (page is NavigationPage navigation && navigation.CurrentPage != null)
                 page = navigation.CurrentPage;
             return $"{page.GetType().Name} \"{page.Title}\"";
-        }
-
-        void Show(Page page)
-        {
-            Appear(page, "page");
         }
 
         void Appear(Page page, string how)

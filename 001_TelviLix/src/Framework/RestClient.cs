@@ -83,12 +83,12 @@ namespace TelviLix.Framework
                     var bundle = JObject.Parse(await GetMain($"SeriesGroup/{SeriesGlobals.SeriesGroupName}/Sync{since}"));
                     await StoreBundle(bundle);
 
-                    var sync = bundle.ToObject<SyncChangeBundle>();
-                    config.LastSyncAt = sync.ServerDateTime;
-                    config.SyncRefreshSecs = sync.BackgroundSyncIntervalSeconds;
+                    config.LastSyncAt = bundle.Value<DateTime>(nameof(SyncChangeBundle.ServerDateTime));
+                    config.SyncRefreshSecs = bundle.Value<int>(nameof(SyncChangeBundle.BackgroundSyncIntervalSeconds));
                     await App.Instance.Database.Upsert(config, false);
 
-                    var keys = sync.SyncChanges.Values.SelectMany(c => new[] { c.TableName, c.PrimaryKeyValue });
+                    var changes = bundle[nameof(SyncChangeBundle.SyncChanges)].ToObject<Dictionary<string, Shared.Models.SyncChange>>();
+                    var keys = changes.Values.SelectMany(c => new[] { c.TableName, c.PrimaryKeyValue });
                     foreach (var key in new HashSet<string>(keys.Where(k => k != null)))
                         App.Instance.ViewModelManager.RefreshForKey(key);
                 }
