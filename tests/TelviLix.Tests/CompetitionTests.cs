@@ -75,8 +75,10 @@ namespace TelviLix.Tests
                     ((TapGestureRecognizer)layout.GestureRecognizers[0]).SendTapped(layout);
                 });
             }
+            string Caret(int group) => ((FontImageSource)((ScheduleGroupHeader)((ITemplatedItemsList<Cell>)grouped.TemplatedItems).GetGroup(group).HeaderContent).FindByName<Image>("imgCaret").Source).Glyph;
             await TapHeader(0);
             await h.WaitFor(() => vm.ScheduleGroupings[0].Expanded);
+            await h.WaitFor(() => Caret(0) == IconFont.CaretUp && Caret(1) == IconFont.CaretDown);
             Assert.Equal(new[] { "Note:", "08:00", "10:00" }, vm.ScheduleGroupings[0].Select(i => i.ColumnData1));
             Assert.Equal("Gates open at 7:00", vm.ScheduleGroupings[0][0].ColumnData2);
             Assert.Empty(vm.ScheduleGroupings[1]);

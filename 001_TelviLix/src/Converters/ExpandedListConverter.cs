@@ -5,13 +5,15 @@ using Xamarin.Forms;
 namespace TelviLix.Converters
 {
     /// <summary>
-    /// The caret icon of a schedule day header: up while the day is open, down while it is closed.
+    /// The caret of a schedule day header, drawn from the icon font: up while the day is open,
+    /// down while it is closed.
     /// </summary>
     public class ExpandedListConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return (FileImageSource)(value is bool expanded && expanded ? "ic_caret_up" : "ic_caret_down");
+            bool expanded = value is bool open && open;
+            return new FontImageSource { FontFamily = IconFont.Font, Glyph = expanded ? IconFont.CaretUp : IconFont.CaretDown, Color = Color.White };
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
