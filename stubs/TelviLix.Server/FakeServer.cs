@@ -192,7 +192,7 @@ namespace TelviLix.Server
             var bundle = new NewsItemBundle { NewsItems = { [id] = post } };
             foreach (var join in Data.NewsItemFiles.Where(j => j.Value.NewsItemID == post.NewsItemID))
                 bundle.NewsItemFiles.Add(join.Key, join.Value);
-            var fileIds = bundle.NewsItemFiles.Values.Select(j => j.FileItemID).Append(post.MainImageFileID ?? Guid.Empty);
+            var fileIds = bundle.NewsItemFiles.Values.Select(j => j.FileItemID).Append(post.MainImageFileID ?? Guid.Empty).ToList();
             foreach (var file in Data.FileItems.Where(f => fileIds.Contains(f.Value.FileItemID)))
                 bundle.FileItems.Add(file.Key, file.Value);
             return bundle;
