@@ -302,6 +302,14 @@ namespace TelviLix.Tests
             await h.App.Database.Upsert(new AppSetting { SettingName = AppSetting.Names.ScoringApiServerPath, StringValue = h.Url }, false);
             await h.App.RestClient.SyncAll(false);
             await h.WaitFor(() => feed.ToolbarItems.Count == 0);
+
+            // Offline: neither server answers, and the cloud comes back with the scoring server's error.
+            await h.FilesCached();
+            h.Server.Stop();
+            await h.App.RestClient.SyncAll(false);
+            await h.WaitFor(() => feed.ToolbarItems.Count == 1);
+            await h.OnMain(() => ((IMenuItemController)feed.ToolbarItems[0]).Activate());
+            await h.WaitForLine("alert: You Are Disconnected | Could not reach the scoring server: Connection refused", 2);
         }
     }
 }

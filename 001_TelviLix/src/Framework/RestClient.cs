@@ -95,7 +95,9 @@ namespace TelviLix.Framework
                 catch (Exception e)
                 {
                     Debug.WriteLine(e);
-                    if (!HasScoring)
+                    if (HasScoring)
+                        await SyncCarActivities();
+                    else
                         SetConnected(false, e.Message);
                     return e.Message;
                 }
