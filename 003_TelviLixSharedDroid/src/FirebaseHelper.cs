@@ -96,7 +96,7 @@ namespace TelviLix.Shared.Droid
                 }
                 
 
-                PendingIntent pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot);
+                PendingIntent pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
                 var notifChannelIdentifier = "false";
 

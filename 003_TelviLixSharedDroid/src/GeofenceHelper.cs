@@ -106,7 +106,7 @@ namespace TelviLix.Shared.Droid
                     Task.Run(async () => 
                     {
                         await ShowDialog("Location Permission Requested", "We use your location to deliver special on-site notifications if you are physically present at a competition.");
-                        CheckPermissions();
+                        ActivityCompat.RequestPermissions(MainActivity, new string[]{ Manifest.Permission.AccessFineLocation}, RequestFineLocationPermission);
                     });
                 }
                 else

@@ -41,7 +41,7 @@ namespace TelviLix.Shared.Droid.Injections
                 bundle = new Bundle();
                 foreach (string key in parameters.Keys)
                 {
-                    var valString = parameters[key].ToString();
+                    var valString = parameters[key]?.ToString();
                     double valNum;
                     if (Double.TryParse(valString, out valNum))
                     {

@@ -24,9 +24,9 @@ namespace TelviLix.Shared.Droid.Renderers
         {
             base.OnViewAdded(child);
 
-            toolbar = child as Android.Support.V7.Widget.Toolbar;
-            if (toolbar != null)
+            if (child is Android.Support.V7.Widget.Toolbar childToolbar)
             {
+                toolbar = childToolbar;
                 textView = new Android.Support.V7.Widget.AppCompatTextView(context);
                 var font = IconFont.Font.Replace("#Regular", "");
                 textView.Typeface = Android.Graphics.Typeface.CreateFromAsset(context.ApplicationContext.Assets, font);
