@@ -4,7 +4,8 @@
  * registers the chosen series, points the app at a server by storing the MainApiServerPath and
  * ScoringApiServerPath settings, and creates App. It then plays the renderer's part: pages that are
  * shown, pushed, popped or opened modally appear and disappear, and each is printed with its type
- * and title, as are dialogs (answered by AnswerAlert and AnswerActionSheet) and addresses opened.
+ * and title, as are dialogs (answered by AnswerAlert and AnswerActionSheet), addresses opened and
+ * what the app throws on its main thread (a crash on a device).
  */
 using System;
 using System.Collections.Generic;
@@ -84,6 +85,7 @@ namespace TelviLix.Host
                 DependencyService.RegisterSingleton<IPdfViewer>(new HostPdfViewer(print));
                 DependencyService.RegisterSingleton((ISeriesGlobals)Activator.CreateInstance(Series[series]));
                 current = host;
+                mainThread.Print = print;
                 SubscribeDialogs();
 
                 if (serverUrl != null)

@@ -25,6 +25,11 @@ namespace TelviLix.Host
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         readonly Thread thread;
 
+        /// <summary>
+        /// Prints what the queued work throws, as a device reports an app's crash.
+        /// </summary>
+        public Action<string> Print { get; set; } = Console.WriteLine;
+
         public MainThread()
         {
             thread = new Thread(() =>
@@ -33,7 +38,7 @@ namespace TelviLix.Host
                 foreach (var action in queue.GetConsumingEnumerable())
                 {
                     try { action(); }
-                    catch (Exception e) { Console.WriteLine("main thread: " + e); }
+                    catch (Exception e) { Print("main thread: " + e); }
                 }
             }) { IsBackground = true, Name = "main" };
             thread.Start();

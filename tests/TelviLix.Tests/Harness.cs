@@ -108,6 +108,18 @@ namespace TelviLix.Tests
         public Task OnMain(Action work) => Host.OnMain(work);
 
         /// <summary>
+        /// Runs the work on the main thread while holding the app's store, so that what the work
+        /// starts reads the store only after the work is done.
+        /// </summary>
+        public Task OnMainHoldingStore(Action work) => OnMain(() =>
+        {
+            var store = App.Database.Connection.GetConnection();
+            store.SkipLock = false;
+            using (store.Lock()) work();
+            store.SkipLock = true;
+        });
+
+        /// <summary>
         /// Waits until the condition holds, read on the main thread.
         /// </summary>
         public async Task WaitFor(Func<bool> condition, int seconds = 20)
