@@ -50,7 +50,8 @@ namespace TelviLix
             Resources.Add(navBarStyle);
             MainPage = new LoadingPage(); // Loading page shown while "init..." continues 
 
-            Init();
+            // A failed start-up is thrown again on the main thread, where the platform reports it.
+            Init().ContinueWith(t => Device.BeginInvokeOnMainThread(() => t.GetAwaiter().GetResult()), TaskContinuationOptions.OnlyOnFaulted);
         }
         #endregion
 

@@ -33,6 +33,12 @@ namespace TelviLix.Tests
             await h.FilesCached();
             await h.Tap<Schedule>(list, s => s.ScheduleType == "PDF");
             await h.WaitForLine($"pdf viewer: {AssetPath(SchedulePdf + ".pdf")}");
+            h.Server.Data.Schedules[Key(604)] = new Shared.Models.Schedule { ScheduleID = Id(604), CompetitionID = Comp1, Title = "PDF to come", ScheduleType = "PDF", StatusCode = "Published", SortOrder = 3, LastActionDate = ServerNow };
+            await h.Pull(list);
+            await h.Tap<Schedule>(list, s => s.Title == "PDF to come");
+            await h.Tap<Schedule>(list, s => s.ScheduleType == "PDF" && s.FileItemID != null);
+            await h.WaitForLine($"pdf viewer: {AssetPath(SchedulePdf + ".pdf")}", 2);
+            Assert.DoesNotContain(h.Lines, l => l.StartsWith("main thread:"));
             await h.Tap<Schedule>(list, s => s.IsSmartSchedule());
             await h.WaitForLine("push: ScheduleDetails \"Event schedule\"");
         }
@@ -91,8 +97,10 @@ namespace TelviLix.Tests
             var item = h.Server.Data.ScheduleItems[Key(623)];
             item.ColumnData2 = "Endurance (moved)";
             item.LastActionDate = ServerNow;
+            h.Server.Data.Schedules[SmartSchedule.ToString()].LastActionDate = ServerNow;
             await h.App.RestClient.SyncAll(false);
             await h.WaitFor(() => vm.ScheduleGroupings[1].Any(i => i.ColumnData2 == "Endurance (moved)"));
+            Assert.True((await Schedule.GetAsync(SmartSchedule.ToString())).Seen);
         }
 
         [Fact]
@@ -113,6 +121,9 @@ namespace TelviLix.Tests
             await h.Tap<Map>(list, m => m.MapTitle == "Site map");
             await h.WaitFor(() => h.Top is ContentPage { Content: ZoomableWebView, Title: "Site map" });
             Assert.Contains(AssetPath(MapImage + ".png"), ((HtmlWebViewSource)((ZoomableWebView)((ContentPage)h.Top).Content).Source).Html);
+            Assert.True((await Map.GetAsync(Key(501))).Seen);
+            h.Server.Data.Maps[Key(501)].LastActionDate = ServerNow;
+            await h.App.RestClient.SyncAll(false);
             Assert.True((await Map.GetAsync(Key(501))).Seen);
             await h.OnMain(() => h.Detail.PopAsync());
             await h.Tap<Map>(list, m => m.MapTitle == "Paddock map");

@@ -87,12 +87,18 @@ namespace TelviLix.Tests
             var tap = (TapGestureRecognizer)logo.GestureRecognizers[0];
             await h.OnMain(() => { for (int i = 0; i < 4; i++) tap.SendTapped(logo); });
             Assert.Empty(h.App.NavigationProxy.ModalStack);
-            await h.OnMain(() => tap.SendTapped(logo));
+            var setOffMain = false;
+            await h.OnMainHoldingStore(() =>
+            {
+                tap.SendTapped(logo);
+                ((Diagnostics)h.Top).FindByName<Label>("output").PropertyChanged += (s, e) => setOffMain |= e.PropertyName == nameof(Label.Text) && Device.IsInvokeRequired;
+            });
 
             var diagnostics = await h.WaitForPage<Diagnostics>();
             var output = diagnostics.FindByName<Label>("output");
             var config = await ClientConfig.GetAsync();
             await h.WaitFor(() => output.Text != null);
+            Assert.False(setOffMain);
             foreach (var line in new[] { "Platform: Android", "Series: " + SeriesGlobals.SeriesGroupName, $"Selected Competition: {Comp1}", "App Instance ID: " + config.Uuid, "Auth Token: " + config.AuthToken, "Sync Refresh Secs: 600" })
                 Assert.Contains(line, output.Text);
 

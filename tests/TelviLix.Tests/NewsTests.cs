@@ -62,6 +62,9 @@ namespace TelviLix.Tests
             await h.WaitFor(async () => (await NewsItem.GetAsync(Key(250))).Seen);
             var menu = h.Menu.GetListView();
             await h.WaitFor(() => Harness.Rows(menu).OfType<Models.MenuItem>().First().BadgeText == null);
+            h.Server.Data.NewsItems[Key(250)].LastActionDate = ServerNow;
+            await h.App.RestClient.SyncAll(false);
+            Assert.True((await NewsItem.GetAsync(Key(250))).Seen);
 
             await h.OnMain(() => details.FindByName<WebView>("BodyWebView").SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, null, "http://outside.example/")));
             await h.WaitForLine("open: http://outside.example/");
@@ -88,10 +91,17 @@ namespace TelviLix.Tests
         public async Task J7_AttachmentsPreviewPdfsAndImagesAndRefuseOtherTypes()
         {
             var h = await Harness.Start();
-            await h.Tap<NewsItem>(Feed(h), n => n.NewsItemID == CompPost);
+            var setOffMain = false;
+            await h.WaitFor(() => Harness.Rows(Feed(h)).Length == 3);
+            await h.OnMainHoldingStore(() =>
+            {
+                Feed(h).NotifyRowTapped(Harness.Rows(Feed(h)).Cast<NewsItem>().ToList().FindIndex(n => n.NewsItemID == CompPost));
+                ((NewsItemDetails)h.Top).FindByName<Button>("ViewAttachments").PropertyChanged += (s, e) => setOffMain |= e.PropertyName == nameof(Button.HeightRequest) && Device.IsInvokeRequired;
+            });
             var details = await h.WaitForPage<NewsItemDetails>();
             var button = details.FindByName<Button>("ViewAttachments");
             await h.WaitFor(() => button.HeightRequest == -1);
+            Assert.False(setOffMain);
             await h.OnMain(() => button.SendClicked());
 
             var attachments = await h.WaitForPage<NewsItemAttachments>();

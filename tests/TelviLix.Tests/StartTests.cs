@@ -52,6 +52,18 @@ namespace TelviLix.Tests
         }
 
         [Fact]
+        public async Task J1_AStoreThatCannotBeReadIsReportedInsteadOfLoadingForever()
+        {
+            var h = await Harness.Start();
+            var home = Directory.CreateTempSubdirectory("telvilix").FullName;
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            File.WriteAllText(Path.Combine(home, "Documents", "TelviLix.db3"), "not a database");
+            await TelviLix.Host.Host.Start("FSAE", null, home, h.Lines.Enqueue);
+            try { await h.WaitFor(() => h.Lines.Any(l => l.StartsWith("main thread: SQLite.SQLiteException: file is not a database") && l.Contains("TelviLix.App.Init"))); }
+            finally { await h.Restart(); }
+        }
+
+        [Fact]
         public async Task J2_LaterStartSyncsOnlyWhatChangedSinceTheLastSync()
         {
             var h = await Harness.Start();

@@ -2,7 +2,7 @@
  * Stores maps in the local SQLite table under the map ID as text, and reads them back, mostly
  * filtered to the selected competition. An upsert tries an insert first and falls back to an
  * update when the insert raises a SQLite error. On a remote update it keeps the stored thumbnail
- * path, which the background image download fills in. The published list and the unseen count read
+ * path, which the background image download fills in, and the local Seen flag. The published list and the unseen count read
  * Competition.SelectedID at call time, so they follow the current selection.
  */
 using System;
@@ -46,10 +46,11 @@ namespace TelviLix.Models
                 // value back to null, causing us to continue to show the image placeholder.
                 if (fromRemote)
                 {
-                    // Reads the stored row by the same key so its thumbnail path carries over into
-                    // the incoming object.
+                    // Reads the stored row by the same key so its thumbnail path and Seen flag carry
+                    // over into the incoming object.
                     Map existing = await Map.GetAsync(Uuid);
                     this.MainImageThumbnailPath = existing.MainImageThumbnailPath;
+                    this.Seen = existing.Seen;
                 }
 
                 await conn.UpdateAsync(this);

@@ -2,8 +2,8 @@
  * Stores news posts, lists the published ones for the selected competition, counts unseen ones and
  * finds a post's image record. A post shows only once its PostDate is at or before the config's
  * LastSyncAt. General posts with no competition appear under every selection. An upsert inserts
- * first and falls back to an update on a SQLite error, keeping the locally set thumbnail path when
- * the data comes from the remote. GetPublishedAsync turns post dates into local time on the
+ * first and falls back to an update on a SQLite error, keeping the locally set thumbnail path and
+ * Seen flag when the data comes from the remote. GetPublishedAsync turns post dates into local time on the
  * returned objects only.
  */
 using System;
@@ -63,10 +63,11 @@ namespace TelviLix.Models
                 // value back to null, causing us to continue to show the image placeholder.
                 if (fromRemote)
                 {
-                    // Reads the stored post by the same key so its thumbnail path survives the
-                    // remote data.
+                    // Reads the stored post by the same key so its thumbnail path and Seen flag
+                    // survive the remote data.
                     NewsItem existing = await NewsItem.GetAsync(Uuid);
                     this.MainImageThumbnailPath = existing.MainImageThumbnailPath;
+                    this.Seen = existing.Seen;
                 }
 
                 await conn.UpdateAsync(this);

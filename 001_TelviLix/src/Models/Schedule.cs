@@ -1,8 +1,8 @@
 /*
  * Stores schedules for the selected competition, lists the published ones in sort order, counts
  * unseen ones and finds the PDF file of non-smart schedules. Each schedule also builds the
- * endpoint for its own items from its key. An upsert replaces the whole row, so Seen takes
- * whatever value the incoming object carries.
+ * endpoint for its own items from its key. An upsert replaces the whole row; one from the server
+ * keeps the stored Seen flag, which the server's copy never carries.
  */
 using System;
 using System.Collections.Generic;
@@ -38,6 +38,8 @@ namespace TelviLix.Models
 
         public async Task UpsertAsync(SQLiteAsyncConnection conn, bool fromRemote)
         {
+            if (fromRemote)
+                Seen = (await GetAsync(Uuid))?.Seen ?? Seen;
             await conn.InsertOrReplaceAsync(this);
         }
 
@@ -71,8 +73,8 @@ namespace TelviLix.Models
             if (ScheduleType == "Smart") // Smart schedules do not have a PDF attachment
                 return null;
             
-            // FindAsync gives null when no file row with this ID is stored.
-            return await App.Instance.Database.Connection.FindAsync<FileItem>(FileItemID.Value.ToString());
+            // FindAsync gives null when no file row with this ID is stored, or when there is no ID.
+            return await App.Instance.Database.Connection.FindAsync<FileItem>(FileItemID?.ToString());
         }
         
         public static async Task<int> GetNewCount()

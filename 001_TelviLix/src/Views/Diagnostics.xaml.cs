@@ -81,7 +81,7 @@ namespace TelviLix.Views {
             info += $"Last Sync At: {DateTimeHelper.ConvertFromServerToLocalTime(config.LastSyncAt)}\n";
             info += $"Sync Refresh Secs: {config.SyncRefreshSecs}\n";
             info += "WiFi SSID: " + device.WifiSSID + "\n";
-            output.Text = info;
+            Device.BeginInvokeOnMainThread(() => output.Text = info);
         }
 	}
 }

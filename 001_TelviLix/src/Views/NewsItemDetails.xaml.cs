@@ -157,7 +157,7 @@ namespace TelviLix.Views
 
             // A height of 0 hides the button until Refresh shows that attachments exist; the later
             // value of -1 restores its natural height.
-            ViewAttachments.HeightRequest = 0;
+            Device.BeginInvokeOnMainThread(() => ViewAttachments.HeightRequest = 0);
 
             await ViewModel.Refresh();
 
@@ -175,7 +175,7 @@ namespace TelviLix.Views
             }
 
             // Show the view attachments button only if there are attachments
-            if (ViewModel.Attachments.Count > 0) ViewAttachments.HeightRequest = -1;
+            if (ViewModel.Attachments.Count > 0) Device.BeginInvokeOnMainThread(() => ViewAttachments.HeightRequest = -1);
 
             // Make sure the main image gets refreshed if it finishes its download after the page is rendered
             if (ViewModel.MainImage != null)

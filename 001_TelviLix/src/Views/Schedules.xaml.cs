@@ -51,6 +51,7 @@ namespace TelviLix.Views
         private async void OpenPDF(Schedule schedule)
         {
             var inputAttachment = await schedule.GetPDFAttachmentAsync();
+            if (inputAttachment == null) return;
 
             var viewer = DependencyService.Get<Injections.IPdfViewer>().OpenPdf(inputAttachment.LocalFilename());
             if (viewer != null)
