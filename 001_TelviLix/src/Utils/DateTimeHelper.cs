@@ -23,7 +23,9 @@ namespace TelviLix.Utils
         {
             var deviceTimeZone = TimeZoneInfo.Local;
 
-            var serverTimeZone = TimeZoneInfo.FindSystemTimeZoneById("US/Eastern");
+            TimeZoneInfo serverTimeZone = null;
+            try { serverTimeZone = TimeZoneInfo.FindSystemTimeZoneById("US/Eastern"); }
+            catch (TimeZoneNotFoundException) { }
             if (serverTimeZone == null)
                 serverTimeZone = TimeZoneInfo.Local;
             

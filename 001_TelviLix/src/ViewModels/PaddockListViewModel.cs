@@ -37,7 +37,10 @@ namespace TelviLix.ViewModels
 
         public async override Task Refresh()
         {
-            PaddockLocations = await PaddockLocation.SearchAllAsync(this.SearchQuery);
+            var query = this.SearchQuery;
+            var results = await PaddockLocation.SearchAllAsync(query);
+            // A search that a newer query overtook leaves the list to that query's.
+            if (query == this.SearchQuery) PaddockLocations = results;
         }
     }
 }

@@ -9,9 +9,11 @@ namespace TelviLix.Views
     {
         /// <summary>
         /// True when this page is visible, false otherwise.
-        /// The connection checking thread cannot close while visible is true.
+        /// The connection checking loop runs while visible is true, until a newer one starts.
         /// </summary>
-        bool Visible = false;
+        protected bool Visible = false;
+
+        int connectionChecks = 0;
 
         ToolbarItem ConnectivityCloud = new ToolbarItem() { Text = "   " };
 
@@ -43,7 +45,8 @@ namespace TelviLix.Views
 
         private async void CheckConnectionStatus()
         {
-            while (Visible)
+            var check = ++connectionChecks;
+            while (Visible && check == connectionChecks)
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {

@@ -21,6 +21,7 @@ namespace TelviLix.Views
             SetBackButtonTitle(root, backButtonTitle);
             this.Pushed += OnStackChanged;
             this.Popped += OnStackChanged;
+            this.PoppedToRoot += OnStackChanged;
         }
 
         void OnStackChanged(object sender, System.EventArgs e) => LogoIsVisible = Navigation.NavigationStack.Count == 1;

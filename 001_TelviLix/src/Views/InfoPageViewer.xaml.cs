@@ -102,9 +102,8 @@ namespace TelviLix.Views
         }
       };
 
-      // OnAppearing also calls AttachViewModel, so registration and logging can happen more than
-      // once for one visit.
-      Task.Run(AttachViewModel);
+      // OnAppearing attaches a page that is not showing yet, so each visit attaches once.
+      if (Visible) Task.Run(AttachViewModel);
     }
 
     private async Task AttachViewModel()

@@ -3,8 +3,9 @@
  * background task looks the item up and, if that returns null, requests its REST endpoint and
  * looks again. It then switches to the main thread to show MainLayout and call InitWithNewsItem.
  * InitWithNewsItem binds the web view's HTML to the view model, sends outside links to the system,
- * and starts AttachViewModel. AttachViewModel registers the view model with the manager under the
- * Uuids of the item and its main image, and OnDisappearing removes those registrations.
+ * and starts AttachViewModel if the page is showing (OnAppearing does so otherwise).
+ * AttachViewModel registers the view model with the manager under the Uuids of the item and its
+ * main image, and OnDisappearing removes those registrations.
  */
 using System;
 using Xamarin.Forms;
@@ -135,8 +136,8 @@ namespace TelviLix.Views
 
             ViewModel = new NewsItemDetailsViewModel(newsItem);
             // Runs in the background, so setting BindingContext on the next line does not wait for
-            // Refresh.
-            Task.Run(AttachViewModel);
+            // Refresh; OnAppearing attaches a page that is not showing yet.
+            if (Visible) Task.Run(AttachViewModel);
             BindingContext = ViewModel;
 
             ViewAttachments.Clicked += ViewAttachments_Clicked;

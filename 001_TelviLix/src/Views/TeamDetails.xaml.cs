@@ -89,8 +89,8 @@ namespace TelviLix.Views
                 this.ToolbarItems.Add(favToolbarItem);
             }
 
-            // Runs off the main thread; OnAppearing starts the same method too.
-            Task.Run(AttachViewModel);
+            // Runs off the main thread; OnAppearing attaches a page that is not showing yet.
+            if (Visible) Task.Run(AttachViewModel);
         }
 
         async Task FetchTeamWithCarNum(int carNum)
