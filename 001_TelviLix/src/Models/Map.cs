@@ -2,8 +2,9 @@
  * Stores maps in the local SQLite table under the map ID as text, and reads them back, mostly
  * filtered to the selected competition. An upsert tries an insert first and falls back to an
  * update when the insert raises a SQLite error. On a remote update it keeps the stored thumbnail
- * path, which the background image download fills in, and the local Seen flag. The published list and the unseen count read
- * Competition.SelectedID at call time, so they follow the current selection.
+ * path, which the background image download fills in, and the local Seen flag. The published list
+ * and the unseen count read Competition.SelectedID at call time, so they follow the current
+ * selection.
  */
 using System;
 using System.Collections.Generic;

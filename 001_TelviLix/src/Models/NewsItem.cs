@@ -3,8 +3,8 @@
  * finds a post's image record. A post shows only once its PostDate is at or before the config's
  * LastSyncAt. General posts with no competition appear under every selection. An upsert inserts
  * first and falls back to an update on a SQLite error, keeping the locally set thumbnail path and
- * Seen flag when the data comes from the remote. GetPublishedAsync turns post dates into local time on the
- * returned objects only.
+ * Seen flag when the data comes from the remote. GetPublishedAsync turns post dates into local
+ * time on the returned objects only.
  */
 using System;
 using System.Collections.Generic;
