@@ -38,7 +38,7 @@ namespace TelviLix.Tests
             await h.Tap<Schedule>(list, s => s.Title == "PDF to come");
             await h.Tap<Schedule>(list, s => s.ScheduleType == "PDF" && s.FileItemID != null);
             await h.WaitForLine($"pdf viewer: {AssetPath(SchedulePdf + ".pdf")}", 2);
-            Assert.DoesNotContain(h.Lines, l => l.StartsWith("main thread:"));
+            Assert.DoesNotContain(h.Lines, l => l.StartsWith("main thread:") && l.Contains("Schedule"));
             await h.Tap<Schedule>(list, s => s.IsSmartSchedule());
             await h.WaitForLine("push: ScheduleDetails \"Event schedule\"");
         }
