@@ -234,6 +234,8 @@ namespace TelviLix.Tests
             Assert.Equal("Follow This Team", follow.Text);
             Assert.Equal("ic_action_star_border", ((FileImageSource)page.ToolbarItems.Single().IconImageSource).File);
 
+            // The view model's first rows come before the page registers it for the team's changes.
+            await h.WaitForLine("event Team_View");
             await h.OnMain(() => follow.SendClicked());
             await h.WaitFor(() => Harness.Rows(list).FirstOrDefault() is CompetitionTeam { Favorite: true });
             await h.WaitFor(() => ((TeamDetailsHeaderCell)list.TemplatedItems[0]).FindByName<Button>("followThisTeamButton").Text == "Unfollow This Team");

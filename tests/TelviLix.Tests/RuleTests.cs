@@ -134,8 +134,8 @@ namespace TelviLix.Tests
             changed.SizeInBytes = 4096;
             await db.Upsert(changed, false, true);
             Assert.False((await FileItem.GetAsync(Pdf.ToString())).IsCached);
-            h.App.CacheClient.ProcessQueue();
-            await h.FilesCached();
+            // A pass that is still running from the sync leaves the new request to the next one.
+            await h.WaitFor(async () => { h.App.CacheClient.ProcessQueue(); return (await FileItem.GetAsync(Pdf.ToString())).IsCached; });
             await db.Upsert(Copy<CompetitionTeam>(fromServer.CompetitionTeams[Key(702)]), false, false);
             Assert.False((await CompetitionTeam.GetByCarNumAsync(7)).Favorite);
         }
