@@ -27,7 +27,7 @@ namespace TelviLix.Shared.Droid
             if (!CheckPlayServicesAvailable(context))
                 return false;
 
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 NotificationChannel infoNotifChannel = new NotificationChannel(InfoNotifChannelId, InfoNotifChannelName, NotificationImportance.High);
                 infoNotifChannel.SetSound(RingtoneManager.GetDefaultUri(RingtoneType.Notification), null);

@@ -16,22 +16,22 @@ namespace TelviLix.Views
             logo.Text = SeriesGlobals.SeriesLoadingScreen;
             switch (SeriesGlobals.SeriesCode)
             {
-                case "ADC":
+                case SeriesGlobals.SeriesCodes.ADC:
                     logo.FontSize = 90;
                     break;
-                case "BAJA":
+                case SeriesGlobals.SeriesCodes.BAJA:
                     logo.FontSize = 40;
                     break;
-                case "FSAE":
+                case SeriesGlobals.SeriesCodes.FSAE:
                     logo.FontSize = 40;
                     break;
-                case "AERO":
+                case SeriesGlobals.SeriesCodes.AERO:
                     logo.FontSize = 90;
                     break;
-                case "ETS":
+                case SeriesGlobals.SeriesCodes.ETS:
                     logo.FontSize = 70;
                     break;
-                case "MFWD":
+                case SeriesGlobals.SeriesCodes.MFWD:
                     logo.FontSize = 65;
                     break;
             }

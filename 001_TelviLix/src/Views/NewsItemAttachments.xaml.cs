@@ -68,7 +68,7 @@ namespace TelviLix.Views
                 };
                 // On Android the source is replaced by an HTML page whose img tag scales the
                 // picture to the view width; other platforms load only AssetPath.
-                if(Device.RuntimePlatform == "Android")
+                if(Device.RuntimePlatform == Device.Android)
                 {
                     var img = $"<img style='max-width:100%; height:auto' src='{attachment.LocalFilename(null, true)}'/>";
                     var html = $"<html><body>{img}</body></html>";

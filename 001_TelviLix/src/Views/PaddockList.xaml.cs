@@ -31,7 +31,7 @@ namespace TelviLix.Views
             TeamFilter.BackgroundColor = SeriesGlobals.PrimaryColor;
             TeamFilter.TextChanged += TeamFilter_TextChanged;
 
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 TeamFilter.TextColor = Color.White;
                 TeamFilter.PlaceholderColor = Color.FromRgba(255, 255, 255, 180);

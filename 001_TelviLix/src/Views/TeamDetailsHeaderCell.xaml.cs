@@ -31,7 +31,7 @@ namespace TelviLix.Views {
 			} else {
 				followThisTeamButton.IsVisible = false;
 			}
-			if (SeriesGlobals.SeriesGroupName == "SOLSANEX Aero Design North America") {
+			if (SeriesGlobals.SeriesGroupName == SeriesGlobals.SeriesGroupNames.AERO) {
 				paddockLocation.IsVisible = false;
 			}
 		}

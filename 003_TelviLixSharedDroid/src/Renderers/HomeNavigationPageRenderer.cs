@@ -34,22 +34,22 @@ namespace TelviLix.Shared.Droid.Renderers
                 // Adjust text size to accomodate longer strings
                 switch (SeriesGlobals.SeriesCode)
                 {
-                    case "ADC":
+                    case SeriesGlobals.SeriesCodes.ADC:
                         textView.TextSize = 24;
                         break;
-                    case "BAJA":
+                    case SeriesGlobals.SeriesCodes.BAJA:
                         textView.TextSize = 24;
                         break;
-                    case "FSAE":
+                    case SeriesGlobals.SeriesCodes.FSAE:
                         textView.TextSize = 24;
                         break;
-                    case "AERO":
+                    case SeriesGlobals.SeriesCodes.AERO:
                         textView.TextSize = 24;
                         break;
-                    case "ETS":
+                    case SeriesGlobals.SeriesCodes.ETS:
                         textView.TextSize = 14;
                         break;
-                    case "MFWD":
+                    case SeriesGlobals.SeriesCodes.MFWD:
                         textView.TextSize = 13;
                         break;
                     default: break;

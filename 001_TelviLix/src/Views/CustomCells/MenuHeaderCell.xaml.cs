@@ -53,18 +53,18 @@ namespace TelviLix.Views.CustomCells
             // A series code not listed here leaves the logo at whatever size it already has.
             switch (SeriesGlobals.SeriesCode)
             {
-                case "ADC":
+                case SeriesGlobals.SeriesCodes.ADC:
                     CompetitionName.IsVisible = false;
                     CompDateLayout.Margin = new Thickness(0, 10, 0, 0);
                     SeriesLogo.FontSize = isSmall ? 76 : 90;
                     break;
-                case "BAJA":
+                case SeriesGlobals.SeriesCodes.BAJA:
                     SeriesLogo.FontSize = isSmall ? 36 : 44;
                     break;
-                case "FSAE":
+                case SeriesGlobals.SeriesCodes.FSAE:
                     SeriesLogo.FontSize = isSmall ? 24 : 31;
                     break;
-                case "MFWD":
+                case SeriesGlobals.SeriesCodes.MFWD:
                     SeriesLogo.FontSize = isSmall ? 50 : 57;
                     break;
             }

@@ -33,16 +33,16 @@ namespace TelviLix.Views.CustomCells
             bool isSmall = width <= 320;
             switch (SeriesGlobals.SeriesCode)
             {
-                case "ADC":
+                case SeriesGlobals.SeriesCodes.ADC:
                     SeriesLogo.FontSize = isSmall ? 76 : 90;
                     break;
-                case "BAJA":
+                case SeriesGlobals.SeriesCodes.BAJA:
                     SeriesLogo.FontSize = isSmall ? 36 : 44;
                     break;
-                case "FSAE":
+                case SeriesGlobals.SeriesCodes.FSAE:
                     SeriesLogo.FontSize = isSmall ? 24 : 31;
                     break;
-                case "MFWD":
+                case SeriesGlobals.SeriesCodes.MFWD:
                     SeriesLogo.FontSize = isSmall ? 50 : 57;
                     break;
             }
