@@ -98,11 +98,11 @@ namespace TelviLix.Shared.Droid
 
                 PendingIntent pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
-                var notifChannelIdentifier = "false";
+                var isEmergency = "false";
 
-                message.Data.TryGetValue("is_emergency", out notifChannelIdentifier);
+                message.Data.TryGetValue("is_emergency", out isEmergency);
 
-                var isEmergencyNotif = notifChannelIdentifier == "true";
+                var isEmergencyNotif = isEmergency == "true";
 
                 String channelId;
                 Android.Net.Uri soundUri;
@@ -135,13 +135,13 @@ namespace TelviLix.Shared.Droid
         public static void AttemptOpenResourceFromNotif(Intent intent, App formsAppInstance)
         {
             // Open resource directly
-            string resource_type = intent.GetStringExtra("resource_type");
-            string resource_id = intent.GetStringExtra("resource_id");
+            string resourceType = intent.GetStringExtra("resource_type");
+            string resourceId = intent.GetStringExtra("resource_id");
 
             // If resource details came through the intent, open directly
-            if (!string.IsNullOrWhiteSpace(resource_type) && !string.IsNullOrWhiteSpace(resource_id))
+            if (!string.IsNullOrWhiteSpace(resourceType) && !string.IsNullOrWhiteSpace(resourceId))
             {
-                formsAppInstance.OpenResourceFromNotif(resource_type, resource_id);
+                formsAppInstance.OpenResourceFromNotif(resourceType, resourceId);
             }
         }
     }

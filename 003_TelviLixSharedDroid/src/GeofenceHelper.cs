@@ -20,18 +20,18 @@ namespace TelviLix.Shared.Droid
         const long GeofenceExpirationMillis = 31540000000; // yearish?
         private Activity MainActivity;
         private GeofencingClient GeofenceClient;
-        private PendingIntent geofencePendingItent;
+        private PendingIntent geofencePendingIntent;
 
         private PendingIntent GeofencePendingIntent
         {
             get
             {
-                if (geofencePendingItent != null)
-                    return geofencePendingItent;
+                if (geofencePendingIntent != null)
+                    return geofencePendingIntent;
 
                 Intent intent = new Intent(MainActivity, GeofenceIntentServiceClass);
-                geofencePendingItent = PendingIntent.GetService(MainActivity, 0, intent, PendingIntentFlags.UpdateCurrent);
-                return geofencePendingItent;
+                geofencePendingIntent = PendingIntent.GetService(MainActivity, 0, intent, PendingIntentFlags.UpdateCurrent);
+                return geofencePendingIntent;
             }
         }
 
@@ -132,12 +132,12 @@ namespace TelviLix.Shared.Droid
             }
         }
 
-        Task<bool> ShowDialog(string Title, string Message)
+        Task<bool> ShowDialog(string title, string message)
         {
             var tcs = new TaskCompletionSource<bool>();
             var builder = new AlertDialog.Builder(MainActivity);
-            builder.SetTitle(Title);
-            builder.SetMessage(Message);
+            builder.SetTitle(title);
+            builder.SetMessage(message);
             builder.SetCancelable(false);
             builder.SetPositiveButton("OK", (senderAlert, args) => { tcs.SetResult(true); });
 

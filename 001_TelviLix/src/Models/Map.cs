@@ -63,9 +63,9 @@ namespace TelviLix.Models
             return await App.Instance.Database.Connection.FindAsync<FileItem>(FileItemID.ToString());
         }
 
-        public static async Task<Map> GetWithFileItemIDAsync(Guid FileItemID)
+        public static async Task<Map> GetWithFileItemIDAsync(Guid fileItemId)
         {
-            return await App.Instance.Database.Connection.FindAsync<Map>(n => n.FileItemID == FileItemID);
+            return await App.Instance.Database.Connection.FindAsync<Map>(n => n.FileItemID == fileItemId);
         }
 
         public static async Task<Map> GetAsync(string uuid)

@@ -50,9 +50,9 @@ namespace TelviLix.ViewModels
                 }
                 else
                 {
-                    var categoryGroup = new CarActivityGroup(date);
-                    categoryGroup.Add(activity);
-                    groupByDate[activity.CreationDate.Date] = categoryGroup;
+                    var dateGroup = new CarActivityGroup(date);
+                    dateGroup.Add(activity);
+                    groupByDate[activity.CreationDate.Date] = dateGroup;
                 }
             }
             foreach (var i in groupByDate)

@@ -80,12 +80,12 @@ namespace TelviLix.ViewModels
         {
             var groupings = new List<ScheduleGroup>();
             var groupByDay = ScheduleItems.OrderBy(x => x.SortOrder).GroupBy(x => x.DayTitle);
-            foreach (var dayTitle in groupByDay)
+            foreach (var dayItems in groupByDay)
             {
-                var day = this.ScheduleDays.Find(d => d.ScheduleDayID == dayTitle.First().ScheduleDayID);
-                var dayGroup = new ScheduleGroup(dayTitle.Key, day.DayStartDate);
+                var day = this.ScheduleDays.Find(d => d.ScheduleDayID == dayItems.First().ScheduleDayID);
+                var dayGroup = new ScheduleGroup(dayItems.Key, day.DayStartDate);
                 if (this.ScheduleGroupings != null) {
-                    var existingDayGroup = this.ScheduleGroupings.Where(s => s.DayTitle == dayTitle.Key).FirstOrDefault();
+                    var existingDayGroup = this.ScheduleGroupings.Where(s => s.DayTitle == dayItems.Key).FirstOrDefault();
                     if (existingDayGroup != null)
                         dayGroup.Expanded = existingDayGroup.Expanded;
                 }
@@ -95,8 +95,8 @@ namespace TelviLix.ViewModels
                         dayGroup.Add(new ScheduleItem() { ColumnData1 = "Note:", ColumnData2 = day.TopNote });
                     }
 
-                    foreach (var daySchedule in dayTitle) {
-                        dayGroup.Add(daySchedule);
+                    foreach (var item in dayItems) {
+                        dayGroup.Add(item);
                     }
 
                     if (!string.IsNullOrWhiteSpace(day.BottomNote))

@@ -20,7 +20,7 @@ namespace TelviLix.Views
             MenuVM = new MenuViewModel();
 
             // This should, in theory, subscribe the MenuViewModel to all objects that change 
-            // and any time one of them changes, it will refresh the manu items
+            // and any time one of them changes, it will refresh the menu items
             // This also allows us to subscribe to individual items.  Our menu
             // Is interested in updates to all models.  If we were interested in
             // updates to just Map, we would subscribe to viewModelKey: typeof(TelviLix.Models.Map).Name

@@ -84,12 +84,12 @@ namespace TelviLix.Views
             // Stays null for types with no preview, so after the alert no page is pushed.
             if(viewToLoad!=null)
             {
-                var vm = new ContentPage()
+                var page = new ContentPage()
                 {
                     Title = attachment.Title,
                     Content = viewToLoad
                 };
-                await Navigation.PushAsync(vm);
+                await Navigation.PushAsync(page);
             }
             
             // Runs after the preview or alert, so unsupported types are logged too.

@@ -24,7 +24,7 @@ namespace TelviLix.Views
             BindingContext = PaddockListVM;
 
             paddockListOutputList.SetBinding(ListView.ItemsSourceProperty, nameof(PaddockListVM.PaddockLocations));
-            paddockListOutputList.ItemTapped += PaddockListOutputList_ItemSelected;
+            paddockListOutputList.ItemTapped += PaddockListOutputList_ItemTapped;
             paddockListOutputList.IsPullToRefreshEnabled = true;
             paddockListOutputList.Refreshing += async (sender, e) => { await App.Instance.RestClient.SyncAll(false, false); paddockListOutputList.EndRefresh(); };
 
@@ -43,7 +43,7 @@ namespace TelviLix.Views
             emptyMessage.SetBinding(Label.TextProperty, nameof(PaddockListVM.SearchQuery), converter: new EmptyListMessageConverter()); ;
         }
 
-        private async void PaddockListOutputList_ItemSelected(object sender, ItemTappedEventArgs e)
+        private async void PaddockListOutputList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             ((ListView)sender).SelectedItem = null;
             var paddockLoc = e.Item as PaddockLocation;

@@ -40,9 +40,9 @@ namespace TelviLix.Views {
 		{
 			Models.CompetitionTeam team = (Models.CompetitionTeam)BindingContext;
 
-			bool text = await UIHelper.ConfirmToggleTeamFavorite (team.SchoolName, team.Favorite, App.Instance.MainPage);
+			bool confirmed = await UIHelper.ConfirmToggleTeamFavorite (team.SchoolName, team.Favorite, App.Instance.MainPage);
 
-			if (text) {
+			if (confirmed) {
 				await team.SetFavorite (!team.Favorite);
 			}
 		}

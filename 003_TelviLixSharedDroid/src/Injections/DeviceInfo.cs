@@ -32,9 +32,9 @@ namespace TelviLix.Shared.Droid.Injections
         {
             get
             {
-                using (var manager = global::Android.App.Application.Context.PackageManager.GetPackageInfo(global::Android.App.Application.Context.PackageName, global::Android.Content.PM.PackageInfoFlags.MetaData))
+                using (var packageInfo = global::Android.App.Application.Context.PackageManager.GetPackageInfo(global::Android.App.Application.Context.PackageName, global::Android.Content.PM.PackageInfoFlags.MetaData))
                 {
-                    return manager.VersionName;
+                    return packageInfo.VersionName;
                 }
             }
         }
@@ -43,9 +43,9 @@ namespace TelviLix.Shared.Droid.Injections
         {
             get
             {
-                using (var manager = global::Android.App.Application.Context.PackageManager.GetPackageInfo(global::Android.App.Application.Context.PackageName, global::Android.Content.PM.PackageInfoFlags.MetaData))
+                using (var packageInfo = global::Android.App.Application.Context.PackageManager.GetPackageInfo(global::Android.App.Application.Context.PackageName, global::Android.Content.PM.PackageInfoFlags.MetaData))
                 {
-                    var build = manager.VersionCode;
+                    var build = packageInfo.VersionCode;
                     return build.ToString();
                 }
             }
