@@ -35,9 +35,7 @@ namespace TelviLix
         /// </summary>
         public static bool IsUrlInternal(string url)
         {
-            return 
-                !url.Contains("http") 
-                || false;
+            return !url.Contains("http");
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace TelviLix.Models
                 // the call into an update.
                 await conn.InsertAsync(this);
             }
-            catch (SQLiteException e)
+            catch (SQLiteException)
             {
                 // Since Map.MainImageThumbnailPath isn't part of the backend model,
                 // when we update it from the backend it would override the user's expected

@@ -56,7 +56,7 @@ namespace TelviLix.Models
                 // update in the catch.
                 await conn.InsertAsync(this);
             }
-            catch (SQLiteException e)
+            catch (SQLiteException)
             {
                 // Since NewsItem.MainImageThumbnailPath isn't part of the backend model,
                 // when we update it from the backend it would override the user's expected

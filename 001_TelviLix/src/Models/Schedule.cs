@@ -21,7 +21,7 @@ namespace TelviLix.Models
             get { return ScheduleID.ToString(); }
             set { }
         }
-        public static string ScheduleRestEndpoint => $"Comps/{Competition.SelectedID.ToString()}/Schedules";
+        public static string ScheduleRestEndpoint => $"Comps/{Competition.SelectedID}/Schedules";
         
         /// <summary>
         /// JsonIgnore keeps this derived path out of serialized JSON.

@@ -25,7 +25,6 @@ namespace TelviLix.Views {
 
         private async void Favorite_Clicked(object sender, System.EventArgs e) {
             CompetitionTeam team = (CompetitionTeam) BindingContext;
-            var vm = (CompetitionTeamViewModel) this.Parent.BindingContext;
             if (await UIHelper.ConfirmToggleTeamFavorite(team.SchoolName, team.Favorite, App.Instance.MainPage))
                 await team.SetFavorite(!team.Favorite);
         }

@@ -10,8 +10,7 @@ namespace TelviLix.Views
         private NavigationPage DetailNavigationPage;
         public MainPage()
         {
-            Injections.ISeriesGlobals series = DependencyService.Get<Injections.ISeriesGlobals>();
-            this.Title = series.SeriesGroupName;
+            this.Title = SeriesGlobals.SeriesGroupName;
 
             this.DetailNavigationPage = new HomeNavigationPage(new NewsFeed());
             this.Detail = this.DetailNavigationPage;
@@ -41,19 +40,19 @@ namespace TelviLix.Views
                     this.DetailNavigationPage.PopToRootAsync();
                     break;
                 case "Schedules":
-                    this.PushOrReplacePage(new TelviLix.Views.Schedules());
+                    this.PushOrReplacePage(new Schedules());
                     break;
                 case "MapList":
                     this.PushOrReplacePage(new Maps());
                     break;
                 case "PaddockLocations":
-                    this.PushOrReplacePage(new Views.PaddockList());
+                    this.PushOrReplacePage(new PaddockList());
                     break;
                 case "CompetitionTeams":
-                    this.PushOrReplacePage(new Views.CompetitionTeamList());
+                    this.PushOrReplacePage(new CompetitionTeamList());
                     break;
                 case "Feedback":
-                    this.DetailNavigationPage.Navigation.PushModalAsync(new NavigationPage(new Views.Feedback()));
+                    this.DetailNavigationPage.Navigation.PushModalAsync(new NavigationPage(new Feedback()));
                     break;
                 case "CarActivityFeed":
                     this.PushOrReplacePage(new CarActivityFeed());

@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using TelviLix.Injections;
 using TelviLix.Models;
 using TelviLix.ViewModels;
@@ -101,7 +102,7 @@ namespace TelviLix.Views
             });
         }
 
-        private async System.Threading.Tasks.Task AttachViewModel()
+        private async Task AttachViewModel()
         {
             await ViewModel.Refresh();
             if(ViewModel.NewsItem != null)
@@ -113,7 +114,7 @@ namespace TelviLix.Views
             base.OnAppearing();         
             // Not awaited, so the refresh and registration run off the UI thread and may finish
             // after the page is shown.
-            System.Threading.Tasks.Task.Run(AttachViewModel);
+            Task.Run(AttachViewModel);
             FIRInstance.Get().SetCurrentScreen("News Item Attachments", "NewsItemAttachments");
         }
 

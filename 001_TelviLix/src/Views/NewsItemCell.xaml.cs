@@ -11,18 +11,18 @@ namespace TelviLix.Views
         {
             InitializeComponent();
 
-            title.SetBinding(Xamarin.Forms.Label.TextProperty, "Title");
-            summary.SetBinding(Xamarin.Forms.Label.TextProperty, "Summary");
-            image.SetBinding(Xamarin.Forms.Image.SourceProperty, "MainImageThumbnailPath");
-            date.SetBinding(Xamarin.Forms.Label.TextProperty, "PostDate", stringFormat: "{0:ddd, MM/dd/yy hh:mm tt}");
+            title.SetBinding(Label.TextProperty, "Title");
+            summary.SetBinding(Label.TextProperty, "Summary");
+            image.SetBinding(Image.SourceProperty, "MainImageThumbnailPath");
+            date.SetBinding(Label.TextProperty, "PostDate", stringFormat: "{0:ddd, MM/dd/yy hh:mm tt}");
 
 
             sponsorIcon.Text = IconFont.Group;
-            sponsorIcon.SetBinding(Xamarin.Forms.Label.IsVisibleProperty, "SourceEntity", converter: new SponsorConverter());
-            sponsorFrame.SetBinding(Xamarin.Forms.Label.IsVisibleProperty, "SourceEntity", converter: new SponsorConverter());
+            sponsorIcon.SetBinding(Label.IsVisibleProperty, "SourceEntity", converter: new SponsorConverter());
+            sponsorFrame.SetBinding(Label.IsVisibleProperty, "SourceEntity", converter: new SponsorConverter());
             sponsorFrame.BackgroundColor = SeriesGlobals.PrimaryColor;
 
-            grid.SetBinding(Xamarin.Forms.Grid.BackgroundColorProperty, "Seen", converter: new SeenBackgroundConverter());
+            grid.SetBinding(Grid.BackgroundColorProperty, "Seen", converter: new SeenBackgroundConverter());
         }
 
     }

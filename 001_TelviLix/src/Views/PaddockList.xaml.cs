@@ -38,9 +38,9 @@ namespace TelviLix.Views
                 TeamFilter.HeightRequest = 42;
             }
 
-            paddockListOutputList.SetBinding(IsVisibleProperty, nameof(PaddockListVM.PaddockLocations), converter: new ListToBoolConverter(false)); ;
-            emptyMessage.SetBinding(IsVisibleProperty, nameof(PaddockListVM.PaddockLocations), converter: new ListToBoolConverter(true)); ;
-            emptyMessage.SetBinding(Label.TextProperty, nameof(PaddockListVM.SearchQuery), converter: new EmptyListMessageConverter()); ;
+            paddockListOutputList.SetBinding(IsVisibleProperty, nameof(PaddockListVM.PaddockLocations), converter: new ListToBoolConverter(false));
+            emptyMessage.SetBinding(IsVisibleProperty, nameof(PaddockListVM.PaddockLocations), converter: new ListToBoolConverter(true));
+            emptyMessage.SetBinding(Label.TextProperty, nameof(PaddockListVM.SearchQuery), converter: new EmptyListMessageConverter());
         }
 
         private async void PaddockListOutputList_ItemTapped(object sender, ItemTappedEventArgs e)

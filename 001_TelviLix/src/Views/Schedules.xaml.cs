@@ -2,7 +2,6 @@ using TelviLix.Models;
 using TelviLix.ViewModels;
 using System;
 using System.Collections.Generic;
-using Thread = System.Threading.Tasks.Task;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

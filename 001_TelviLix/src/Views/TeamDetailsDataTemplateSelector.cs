@@ -16,9 +16,9 @@ namespace TelviLix.Views
         }
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            if(item as CarActivity != null)
+            if(item is CarActivity)
                 return TeamDetailsCellTemplate;
-            else if(item as CompetitionTeam != null)
+            else if(item is CompetitionTeam)
                 return TeamDetailsHeaderTemplate;
             else
                 return null;

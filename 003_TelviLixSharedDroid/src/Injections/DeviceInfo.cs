@@ -45,8 +45,7 @@ namespace TelviLix.Shared.Droid.Injections
             {
                 using (var packageInfo = global::Android.App.Application.Context.PackageManager.GetPackageInfo(global::Android.App.Application.Context.PackageName, global::Android.Content.PM.PackageInfoFlags.MetaData))
                 {
-                    var build = packageInfo.VersionCode;
-                    return build.ToString();
+                    return packageInfo.VersionCode.ToString();
                 }
             }
         }

@@ -35,7 +35,6 @@ namespace TelviLix.Shared.Droid.Injections
         public void LogAnalyticsEvent(string name, Dictionary<string, object> parameters = null)
         {
             Bundle bundle = null;
-            Dictionary<string, string> eventLog = new Dictionary<string, string>();
             if (parameters != null)
             {
                 bundle = new Bundle();
@@ -46,12 +45,10 @@ namespace TelviLix.Shared.Droid.Injections
                     if (Double.TryParse(valString, out valNum))
                     {
                         bundle.PutDouble(key, valNum);
-                        eventLog.Add(key, valNum.ToString());
                     }
                     else
                     {
                         bundle.PutString(key, valString);
-                        eventLog.Add(key, valString);
                     }                    
                 }
             }
