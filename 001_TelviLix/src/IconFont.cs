@@ -1,57 +1,27 @@
 /*
- * Supplies what a view needs to draw an icon from the app's own font. Font names that font in the
- * form the current platform's renderer expects. Every other member is a one-character string whose
- * code point selects a glyph in that font. A caller sets a control's font family from Font and its
- * text from a glyph field; the two only work together, since every code lies in the Unicode
- * Private Use Area and has no standard glyph. The class keeps no state beyond these values and
- * needs no setup or call order. Codes fall into competition logos, cloud and signal status icons,
- * and a general set from U+F000 to U+F2E0 where many names alias one code.
+ * The app's icon font: Font names it in the form each platform's renderer expects, and each other
+ * member is a one-character string whose private-use code point selects a glyph in it (series
+ * logos, cloud and signal icons, and a general set from U+F000 to U+F2E0 where several names share
+ * a code).
  */
 using System;
 using System.Collections.Generic;
 
 namespace TelviLix
 {
-    /// <summary>
-    /// Static, so nothing is ever instantiated and members are read as IconFont.Name. The glyph
-    /// fields are plain static strings, not const or readonly, so their initializers run once
-    /// before the class is first used and each read returns the field's current value. Assigning a
-    /// new string to a field changes what every later reader gets for that name only: aliases that
-    /// started with the same code are separate fields and keep their own value.
-    /// </summary>
     public static class IconFont
     {
-        /// <summary>
-        /// Computed on every read rather than stored, but the result depends only on
-        /// Device.RuntimePlatform, which stays the same while the app runs, so repeated reads give
-        /// the same string. The value is a font name in the form each renderer expects, and the iOS
-        /// and Android strings below take different forms for the same font.
-        /// </summary>
         public static string Font
         {
             get
             {
-                // Xamarin.Forms is not imported by a using directive, so Device and its platform
-                // names are written in full. The platform names are string constants, which lets
-                // them serve as case labels in a switch over a string. The match is an exact,
-                // case-sensitive comparison, so only those exact platform strings select a case.
                 switch (Xamarin.Forms.Device.RuntimePlatform)
                 {
-                    // iOS looks fonts up by name rather than by file, so this string has no path
-                    // or file extension.
                     case Xamarin.Forms.Device.iOS: return "TelviLix";
-                    // The Xamarin.Forms Android renderer reads a font family of the form
-                    // file#name. The part before '#' is the font file it loads from the app's
-                    // assets, and the part after it names the face inside. Renaming the font file
-                    // means changing the part before '#' here, or this string no longer points at
-                    // it.
+                    // Android's renderer reads file#name: the font file in the app's assets, then
+                    // the face in it.
                     case Xamarin.Forms.Device.Android: return "TelviLix.ttf#Regular";
                 }
-                // Any platform other than iOS and Android reaches this line and gets null. A
-                // control given this value there keeps no custom font, and the glyph strings are
-                // drawn with whatever that platform shows for private-use characters. Supporting
-                // another platform means adding a case above with that platform's form of the font
-                // name.
                 return null;
             }
         }
@@ -150,12 +120,6 @@ namespace TelviLix
         public static string AlignCenter = "\uf037";
         public static string AlignRight = "\uf038";
         public static string AlignJustify = "\uf039";
-        /// <summary>
-        /// A field named List coexists with the generic List&lt;T&gt; brought in by the using
-        /// directive. When a name is written with type arguments, C# lookup skips members that have
-        /// no type parameters. So List&lt;string&gt; written inside this class still means the
-        /// collection type, while a bare List means this string.
-        /// </summary>
         public static string List = "\uf03a";
         public static string Dedent = "\uf03b";
         public static string Outdent = "\uf03b";
@@ -213,11 +177,6 @@ namespace TelviLix
         public static string Warning = "\uf071";
         public static string Plane = "\uf072";
         public static string Calendar = "\uf073";
-        /// <summary>
-        /// Inside IconFont the simple name Random resolves to this string field before the
-        /// System.Random type brought in by using System. Any code added to this class that needs
-        /// the random-number type has to write System.Random in full.
-        /// </summary>
         public static string Random = "\uf074";
         public static string Comment = "\uf075";
         public static string Magnet = "\uf076";
