@@ -23,12 +23,12 @@ namespace TelviLix.Utils
         public static string CompetitionNewsItems(string seriesGroupName, string compId, int geofenceRadius = 0)
         {
             var geofencePortion = geofenceRadius > 0 ? $"~Geofence~{geofenceRadius}" : "";
-            return Sanitize($"~{seriesGroupName}~Comp~${compId}~NewsItem{geofencePortion}");
+            return Sanitize($"~{seriesGroupName}~Comp~{compId}~NewsItem{geofencePortion}");
         }
 
         public static string TeamActivities(string seriesGroupName, string compId, int carNum)
         {
-            return Sanitize($"~{seriesGroupName}~Comp~${compId}~CarActivity~{carNum}");
+            return Sanitize($"~{seriesGroupName}~Comp~{compId}~CarActivity~{carNum}");
         }
     }
 }
