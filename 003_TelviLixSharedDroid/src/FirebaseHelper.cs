@@ -98,11 +98,11 @@ namespace TelviLix.Shared.Droid
 
                 PendingIntent pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
-                var isEmergency = "false";
+                var emergencyFlag = "false";
 
-                message.Data.TryGetValue("is_emergency", out isEmergency);
+                message.Data.TryGetValue("is_emergency", out emergencyFlag);
 
-                var isEmergencyNotif = isEmergency == "true";
+                var isEmergencyNotif = emergencyFlag == "true";
 
                 String channelId;
                 Android.Net.Uri soundUri;
